@@ -1,0 +1,30 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+
+namespace HelpClass
+{
+    public class IpFinder
+    {
+        public static IPAddress GetIPAddress()
+        {
+            try
+            {
+                // An empty host name resolves the addresses of the local machine.
+                IPAddress[] Addr = Dns.GetHostAddresses("");
+                foreach (IPAddress _Addr in Addr)
+                {
+                    if (_Addr.AddressFamily == AddressFamily.InterNetwork
+                        && !IPAddress.IsLoopback(_Addr) //不是环回地址,即它不是像127.0.0.1这样的地址.
+                        && !_Addr.ToString().StartsWith("169.254.")) //不是内部地址
+                        return _Addr;
+                }
+                return null;
+            }
+            catch (System.Exception)
+            {
+                return null;
+            }
+        }
+    }
+}

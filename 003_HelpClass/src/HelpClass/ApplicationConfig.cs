@@ -38,6 +38,9 @@ namespace HelpClass
         CheckTime = 19        //模拟器标准工作时间
     }
 
+    /// <summary>
+    /// Everything is static or const, so one set of settings is shared process-wide.
+    /// </summary>
     public class ApplicationConfig
 
     {
@@ -62,6 +65,9 @@ namespace HelpClass
         public const string _FTP_USER = "ftpmanager";
         public const string _FTP_PW = "FTP_PASSWORD_PLACEHOLDER";
 
+        /// <summary>
+        /// HH is the 24-hour clock: 3 PM formats as 15.
+        /// </summary>
         public static string sDataFormat = "yyyy-MM-dd HH:mm:ss";
 
         /// <summary>
@@ -78,14 +84,17 @@ namespace HelpClass
         /// there.
         /// </summary>
         public static DataBaseType dbType = DataBaseType.SQLServer;
-        public static string _iniPath = AppDomain.CurrentDomain.BaseDirectory + @"config.ini";
+        /// <summary>
+        /// BaseDirectory ends with a separator, so this points to config.ini beside the executable.
+        /// </summary>
+        public static string _iniPath = AppDomain.CurrentDomain.BaseDirectory + @"config.ini";//执行目录的 ini
         //work station
         public static string _wks_id = "";  //工位号
         public static string _wks_type = "";//工位类型,1 or 2 or 0(模组测试机)
         public static string _ftp_server = "";//FTP服务器地址
         public static string _mdb_file = "";//最新待操作mdb文件名
         //4 data check
-        public static string _mdb_Path = "";//mdb文件路径:文件名
+        public static string _mdb_Path = "";//mdb文件路径:文件名; data source 数据库文件地址
         public static string _TE_MIN = "";
         public static string _TE_MAX = "";
         public static string _TD_MIN = "";

@@ -1,10 +1,7 @@
 using System;
 using System.ServiceModel;
-using IVUploader.IV_WebSV;
-using IVUploader.IV_FileSV;
 using System.IO;
 using System.Windows.Forms;
-using IVUploader.Help;
 using MySql.Data.MySqlClient;
 
 

@@ -375,6 +375,7 @@ namespace UploadIV.Forms
             this.Name = "IVSerialNbrHold";
             this.Text = "IV扣留";
             this.Load += new System.EventHandler(this.IVSerialNbrHold_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.IVSerialNbrHold_FormClosing);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.ResumeLayout(false);

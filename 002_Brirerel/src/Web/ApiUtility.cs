@@ -666,7 +666,7 @@ namespace Brirerel.Web
         }
 
         /// <summary>发送一条错误消息。</summary>
-        public static void Error(ApiResponse response, string message = "未知错误。")
+        public static void Error(this ApiResponse response, string message = "未知错误。")
         {
             if (response == null)
             {

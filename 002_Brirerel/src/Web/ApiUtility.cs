@@ -96,9 +96,7 @@ namespace Brirerel.Web
                 string val = pair.Value;
                 if (trim)
                 {
-                    // With trim set, the value is lowercased rather than trimmed, so returned
-                    // values lose their case.
-                    val = TextUtility.Lower(val);
+                    val = TextUtility.Trim(val);
                 }
                 var lowerKey = TextUtility.Lower(key);
                 if (lowers.Contains(lowerKey))
@@ -151,7 +149,7 @@ namespace Brirerel.Web
                     var value = pair.Value;
                     if (trim)
                     {
-                        value = TextUtility.Lower(value);
+                        value = TextUtility.Trim(value);
                     }
                     if (!string.IsNullOrEmpty(value))
                     {
@@ -399,13 +397,13 @@ namespace Brirerel.Web
         public static T Create<T>(this ApiController current)
             where T : ApiController, new()
         {
-            // Shares the caller's request and response objects but not its options, so GetOptions
-            // on the new controller returns null unless they are set separately.
+            // Shares the caller's request, response and options.
             T controller = new T();
             if (current != null)
             {
                 controller.Request = current.Request;
                 controller.Response = current.Response;
+                controller._options = current._options;
             }
             return controller;
         }
@@ -541,9 +539,7 @@ namespace Brirerel.Web
             }
             if (request.Parameters != null)
             {
-                // The original names are passed here rather than the filtered list. With trim set,
-                // that overload lowercases values, so URL values come back lowercased while Data
-                // values are only trimmed.
+                // The original names are passed here rather than the filtered list.
                 var result = Parameter(request.Parameters, trim, names);
                 if (!string.IsNullOrEmpty(result))
                 {

@@ -175,7 +175,7 @@ namespace Brirerel.Web
             var absolute = Root();
             if (!string.IsNullOrEmpty(urlPath))
             {
-                var ps = urlPath.Split('/');
+                var ps = urlPath.Split('/', '\\');
                 foreach (var p in ps)
                 {
                     var tp = p.ToTrim();

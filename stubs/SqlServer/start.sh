@@ -30,7 +30,8 @@ mysql -e "create user if not exists 'uploadiv'@'127.0.0.1' identified by 'upload
 port=$(sed -n 's/^PORT=//p' "$here/settings.ini")
 listening() { (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; }
 if ! listening; then
-  dotnet build "$here/SqlServerStandIn.csproj" -c Release -nologo -v q >/dev/null
+  dotnet build "$here/SqlServerStandIn.csproj" -c Release -nologo -v q >/tmp/sqlserver-standin-build.log 2>&1 ||
+    { cat /tmp/sqlserver-standin-build.log >&2; exit 1; }
   setsid nohup dotnet "$here/bin/Release/net10.0/SqlServerStandIn.dll" "$here/settings.ini" \
     >/tmp/sqlserver-standin.log 2>&1 </dev/null &
   for _ in $(seq 60); do listening && break; sleep 1; done

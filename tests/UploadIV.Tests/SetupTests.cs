@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using UploadIV.Forms;
 using Xunit;
 
+// The forms of these tests share one Windows Forms runtime: run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace UploadIV.Tests
 {
     public class SetupTests

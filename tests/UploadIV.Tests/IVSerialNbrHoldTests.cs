@@ -51,9 +51,9 @@ where t.active_flag = 1 and (g.defect_group_name = @p0 or g.defect_group_desc = 
                     .Invoke(form, new object[] { form, EventArgs.Empty });
 
                 var defect = Mes.Query("select wks_id, defect_type_id, defect_position, process_code from mes_main.dbo.defects where serial_nbr = @p0", serial);
-                Assert.Equal(new object[] { Mes.Ini["WKS_ID"], a.ToString(), names[0], "IV" }, Assert.Single(defect.Rows.Cast<System.Data.DataRow>()).ItemArray);
+                Assert.Equal(new object[] { HelpClass.ApplicationConfig._wks_id, a.ToString(), names[0], "IV" }, Assert.Single(defect.Rows.Cast<System.Data.DataRow>()).ItemArray);
                 var visit = Mes.Query("select schedule_nbr, serial_status, visit_type, operator, wks_id from mes_main.dbo.qc_visit where serial_nbr = @p0", serial);
-                Assert.Equal(new object[] { workorder, "H", "H", Environment.UserName, Mes.Ini["WKS_ID"] }, Assert.Single(visit.Rows.Cast<System.Data.DataRow>()).ItemArray);
+                Assert.Equal(new object[] { workorder, "H", "H", Environment.UserName, HelpClass.ApplicationConfig._wks_id }, Assert.Single(visit.Rows.Cast<System.Data.DataRow>()).ItemArray);
                 Assert.Equal("H", Mes.Scalar("select serial_status from mes_main.dbo.assembly_status where serial_nbr = @p0", serial));
                 Assert.Equal(DialogResult.OK, form.DialogResult);
             }

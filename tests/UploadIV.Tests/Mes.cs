@@ -14,18 +14,11 @@ namespace UploadIV.Tests
     /// </summary>
     static class Mes
     {
-        // The program's config.ini, copied beside the tests (whose base directory, unlike the
-        // program's, has no trailing separator for ApplicationConfig._iniPath)
-        public static readonly Dictionary<string, string> Ini = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.ini")).Where(l => l.Contains("="))
-            .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1).Trim());
-
         static Mes()
         {
-            // As Program.Main does
-            ApplicationConfig.ServerAddress = Ini["SERVER_ADDRESS"];
-            ApplicationConfig._sMesAuth = ApplicationConfig._sMesAuth.Replace("MSSQLADDRESS", ApplicationConfig.ServerAddress);
-            ApplicationConfig._wks_id = Trans_Generic.wks_id = Ini["WKS_ID"];
-            Login.frmLogin.send_user = Environment.UserName;
+            // The program's config.ini, copied beside the tests (whose base directory, unlike the
+            // program's, has no trailing separator for ApplicationConfig._iniPath)
+            Program.ApplySettings(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.ini"));
         }
 
         public static string Auth => ApplicationConfig._sMesAuth;

@@ -9,7 +9,7 @@ using UploadIV.Forms;
 
 namespace UploadIV
 {
-    static class Program
+    public static class Program
     {
         [STAThread]
         static void Main(string[] args)
@@ -17,16 +17,7 @@ namespace UploadIV
             log4net.Config.XmlConfigurator.Configure();
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-
-            // config.ini: key=value lines
-            var ini = File.ReadAllLines(ApplicationConfig._iniPath).Where(l => l.Contains("="))
-                .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1).Trim());
-            ApplicationConfig.ServerAddress = ini["SERVER_ADDRESS"];
-            ApplicationConfig._sMesAuth = ApplicationConfig._sMesAuth.Replace("MSSQLADDRESS", ApplicationConfig.ServerAddress);
-            ApplicationConfig._sMesLevel2Iface = ApplicationConfig._sMesLevel2Iface.Replace("MSSQLADDRESS", ApplicationConfig.ServerAddress);
-            ApplicationConfig._wks_id = Trans_Generic.wks_id = ini["WKS_ID"];
-            ApplicationConfig._mdb_Path = ini["MDB_PATH"];
-            Login.frmLogin.send_user = Environment.UserName;
+            ApplySettings(ApplicationConfig._iniPath);
 
             MDB_Watcher.event_mdb_create += (s, e) => MDB_Watcher.ChangeMdbTarget(((MDBFileInfo)e).NewMDBFileInfo.FullName);
             MDB_Watcher.StartCreateEventWatcher();
@@ -46,6 +37,21 @@ namespace UploadIV
             }
             Trans_Generic.serial_nbr = args.Length > 0 ? args[0] : "";
             Application.Run(new IVSerialNbrHold());
+        }
+
+        /// <summary>
+        /// Takes the settings from config.ini (key=value lines), and the operator from the system user.
+        /// </summary>
+        public static void ApplySettings(string iniPath)
+        {
+            var ini = File.ReadAllLines(iniPath).Where(l => l.Contains("="))
+                .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1).Trim());
+            ApplicationConfig.ServerAddress = ini["SERVER_ADDRESS"];
+            ApplicationConfig._sMesAuth = ApplicationConfig._sMesAuth.Replace("MSSQLADDRESS", ApplicationConfig.ServerAddress);
+            ApplicationConfig._sMesLevel2Iface = ApplicationConfig._sMesLevel2Iface.Replace("MSSQLADDRESS", ApplicationConfig.ServerAddress);
+            ApplicationConfig._wks_id = Trans_Generic.wks_id = ini["WKS_ID"];
+            ApplicationConfig._mdb_Path = ini["MDB_PATH"];
+            Login.frmLogin.send_user = Environment.UserName;
         }
     }
 }

@@ -35,12 +35,11 @@ namespace Brirerel {
                 var temp = Environment.GetEnvironmentVariable("TEMP");
                 var name = Path.GetFileName(path);
                 // The loop draws new random eight-hex-digit prefixes until the name is free. The
-                // name has no directory part, so it resolves against the current working
-                // directory; temp is read but not used.
+                // name is put in the file's own folder, so the rename never crosses volumes; temp
+                // is read but not used.
                 var move = (string)null;
-                while(move == null || File.Exists(move)) move = "trash_" + Guid.NewGuid().ToString("n").Substring(0, 8) + "_" + name;
-                // On a different volume from the working directory the move copies the data, so it
-                // can take as long as the file size demands.
+                var folder = Path.GetDirectoryName(path);
+                while(move == null || File.Exists(move)) move = Path.Combine(folder, "trash_" + Guid.NewGuid().ToString("n").Substring(0, 8) + "_" + name);
                 File.Move(path, move);
                 File.Delete(move);
                 return null;
@@ -62,7 +61,10 @@ namespace Brirerel {
                 var temp = Environment.GetEnvironmentVariable("TEMP");
                 var name = Path.GetFileName(path);
                 var move = (string)null;
-                while(move == null || Directory.Exists(move)) move = "trash_" + Guid.NewGuid().ToString("n").Substring(0, 8) + "_" + name;
+                // As in DeleteFile, the new name stays in the parent folder: a directory cannot be
+                // moved to another volume.
+                var folder = Path.GetDirectoryName(path.TrimEnd('\\', '/'));
+                while(move == null || Directory.Exists(move)) move = Path.Combine(folder, "trash_" + Guid.NewGuid().ToString("n").Substring(0, 8) + "_" + name);
                 Directory.Move(path, move);
                 Directory.Delete(move, true);
                 return null;
@@ -605,6 +607,8 @@ namespace Brirerel {
             // duplicate path gets no second stream, so the first entry with that name wins.
             var exception = BytesUtility.FromZip(zipFile, (name, size, modifield) => {
                  var filePath = CombineEntryPath(outputDir, name);
+                // A path already in dirtimes was written by an earlier entry, which is kept.
+                if(dirtimes.ContainsKey(filePath)) return null;
                 // 删除同名文件。
                 if(FileExists(filePath)) DeleteFile(filePath);
                 if(DirectoryExists(filePath)) DeleteDirectory(filePath, true);
@@ -614,8 +618,7 @@ namespace Brirerel {
                 // dirtimes records the entry's time for each written file, and those times are
                 // applied only after the archive is closed, because writing would update them
                 // again.
-                if(dirtimes.ContainsKey(filePath)) { RuntimeUtility.Dispose(output, false); return null; }
-                else dirtimes.Add(filePath, modifield);
+                dirtimes.Add(filePath, modifield);
                 return output;
             }, (name, modified) => {
                 if(!AssureDirectory(CombineEntryPath(outputDir, name))) throw new IOException("无法创建 ZIP 中对应的目录。");

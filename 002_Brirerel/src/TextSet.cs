@@ -37,9 +37,8 @@ namespace Brirerel {
                     if(_autotrim && key.Length > 0) key = key.Trim();
                     if(!_origin.ContainsKey(key)) {
                         var value = item.Value;
-                        // value.Length throws on a null value when autotrim is on; with it off,
-                        // null is stored as "".
-                        if(_autotrim && value.Length > 0) value = value.Trim();
+                        // A null value is stored as "", with or without autotrim.
+                        if(_autotrim && !string.IsNullOrEmpty(value)) value = value.Trim();
                         _origin.Add(key, value ?? Null);
                     }
                 }

@@ -151,7 +151,7 @@ namespace Brirerel.Tests
         {
             Assert.Equal(Path.Combine("a", "b", "c", "d"), ApiUtility.MapPath("a/b", "c\\d"));
             Assert.Equal(Path.Combine("a", "b"), ApiUtility.MapPath("a*", "<b>"));
-            Assert.Equal("", ApiUtility.MapPath("a"));
+            Assert.Equal("a", ApiUtility.MapPath("a"));
         }
     }
 }

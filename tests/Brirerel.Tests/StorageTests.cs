@@ -41,6 +41,11 @@ namespace Brirerel.Tests
             {
                 Assert.IsType<FileNotFoundException>(StorageUtility.DeleteFile(file, true));
                 Assert.IsType<DirectoryNotFoundException>(StorageUtility.DeleteDirectory(P("d"), true));
+                // /dev/shm is another volume than the working folder, which a folder cannot be moved to.
+                var other = Directory.CreateDirectory(Path.Combine("/dev/shm", Guid.NewGuid().ToString("n"), "d")).FullName;
+                Assert.Null(StorageUtility.DeleteDirectory(other, true));
+                Assert.False(Directory.Exists(other));
+                Directory.Delete(Path.GetDirectoryName(other));
             }
         }
 

@@ -63,6 +63,7 @@ namespace Brirerel.Tests
             Assert.Equal("", set["missing"]);
             Assert.Equal(" 1 ", new TextSet(new Dictionary<string, string> { { "a", " 1 " } }, false)["a"]);
             Assert.Equal("1", new TextSet(set, false)["a"]);
+            Assert.Equal("", new TextSet(new Dictionary<string, string> { { "n", null } }, true)["n"]);
 
             dynamic d = set;
             d.c = "three";

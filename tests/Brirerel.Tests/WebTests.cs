@@ -119,7 +119,8 @@ namespace Brirerel.Tests
         [Theory]
         [InlineData("/..%2fBrirerel.dll")]
         [InlineData("/..%5cBrirerel.dll")]
-        public void DotDotCannotLeaveTheRoot(string path)
+        [InlineData("/%5cweb.config")]
+        public void EncodedStepsCannotLeaveTheRootOrPassTheBlockedList(string path)
         {
             // Mono's HttpListener folds ".." (even encoded) out of the URL before the controller
             // sees it, so the controller is run here on a URL that still holds it.

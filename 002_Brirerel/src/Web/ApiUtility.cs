@@ -119,8 +119,8 @@ namespace Brirerel.Web
         }
 
         /// <summary>
-        /// Unlike the encoded overload, this returns null both when nothing matches and when
-        /// matches are empty, so callers cannot tell the two apart.
+        /// Like the encoded overload, this returns null when nothing matches and "" when every
+        /// match is empty.
         /// </summary>
         public static string Parameter(StringPairs parameters, bool trim, params string[] names)
         {
@@ -141,11 +141,13 @@ namespace Brirerel.Web
                     lowers.Add(lower);
                 }
             }
+            bool matchName = false;
             foreach (var pair in parameters)
             {
                 var lowerKey = TextUtility.Lower(pair.Key);
                 if (lowers.Contains(lowerKey))
                 {
+                    matchName = true;
                     var value = pair.Value;
                     if (trim)
                     {
@@ -157,7 +159,7 @@ namespace Brirerel.Web
                     }
                 }
             }
-            return null;
+            return matchName ? "" : null;
         }
         #endregion
 
@@ -746,8 +748,7 @@ namespace Brirerel.Web
         public static string MapPath(params string[] names)
         {
             // Each name is split on both slash kinds and invalid path characters are stripped.
-            // With fewer than two non-empty parts the result is "", so a single name such as "a"
-            // gives "".
+            // With no non-empty part the result is "".
             List<string> entries = new List<string>();
             if (names != null)
             {
@@ -776,7 +777,7 @@ namespace Brirerel.Web
                     }
                 }
             }
-            if (entries.Count <= 1)
+            if (entries.Count < 1)
             {
                 return "";
             }

@@ -31,8 +31,9 @@ namespace Brirerel.Web
         private List<string> PathSegments;
 
         /// <summary>
-        /// Segments are URL-decoded before "." and ".." are dropped, so an encoded "%2e%2e" is also
-        /// removed. Only the first kept segment is checked against IsBlocked.
+        /// The path is URL-decoded before it is split and "." and ".." are dropped, so an encoded
+        /// "%2e%2e", "%2f" or "%5c" is also handled. Only the first kept segment is checked against
+        /// IsBlocked.
         /// </summary>
         private void Initialize()
         {
@@ -40,9 +41,9 @@ namespace Brirerel.Web
             var path = Request.Url.AbsolutePath;
             // Both '/' and '\' split segments, so a backslash in the URL cannot hide a traversal
             // step.
-            var segments = path == null ? new string[] { } : path.Split('/', '\\');
+            var segments = path == null ? new string[] { } : TextUtility.DecodeUrl(path).Split('/', '\\');
             PathSegments = new List<string>(segments.Length);
-            foreach (var s in segments) { var ds = TextUtility.Trim(TextUtility.DecodeUrl(s)); if (!string.IsNullOrEmpty(ds) && ds != "." && ds != "..") PathSegments.Add(ds); }
+            foreach (var s in segments) { var ds = TextUtility.Trim(s); if (!string.IsNullOrEmpty(ds) && ds != "." && ds != "..") PathSegments.Add(ds); }
             path = TextUtility.Join("/", PathSegments);
             var absolute = MapPath(path);
             // An empty path or one made only of "." and ".." resolves to the root folder.

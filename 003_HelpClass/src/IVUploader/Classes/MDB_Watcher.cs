@@ -68,9 +68,10 @@ namespace IVUploader.Classes
             // Events are switched off while Path and NotifyFilter are reassigned, then switched
             // back on, so no notification arrives for a half-configured watcher.
             _mdb_update_watcher.EnableRaisingEvents = false;
-            // Only the directory is watched and no Filter is set, so a write to any file in that
-            // folder raises the update event, not only the target file.
+            // The Filter names the target file, so writes to other files in its folder, such as
+            // the lock file, raise no update event.
             _mdb_update_watcher.Path = Path.GetDirectoryName(mdbFileFullName);
+            _mdb_update_watcher.Filter = Path.GetFileName(mdbFileFullName);
             _mdb_update_watcher.NotifyFilter = NotifyFilters.LastWrite;
             // Removing before adding keeps exactly one Mdb_Changed subscription, so calling
             // ChangeMdbTarget repeatedly never raises event_mdb_update more than once per change.
@@ -119,21 +120,17 @@ namespace IVUploader.Classes
         /// <param name="e"></param>
         private static void NewMDBFileCreated(object sender, FileSystemEventArgs e)
         {
-            // Notifications stay off while subscribers handle the new file, and are restored
-            // afterwards.
-            _mdb_create_watcher.EnableRaisingEvents = false;
+            // Subscribers handle one new file at a time; a file created meanwhile waits for the lock
+            // instead of being missed, and a subscriber that throws leaves the watcher running.
+            lock (_mdb_create_watcher)
+            {
+                #region 解析路径
+                FileInfo newfi = new FileInfo(e.FullPath);
+                #endregion
 
-            #region 解析路径
-            FileInfo newfi = new FileInfo(e.FullPath);
-            #endregion
-
-            // 创建文件
-            event_mdb_create.Invoke(null, new HelpClass.MDBFileInfo(newfi));
-
-
-
-
-            _mdb_create_watcher.EnableRaisingEvents = true;
+                // 创建文件
+                event_mdb_create.Invoke(null, new HelpClass.MDBFileInfo(newfi));
+            }
 
         }
 

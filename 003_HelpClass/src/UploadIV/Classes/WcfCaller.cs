@@ -15,11 +15,11 @@ namespace UploadIV.Classes
         public static void Query_Button_Right(Action<int, Exception> action, object[] prms)
         {
             LoginServiceClient client = null;
+            int right;
             try
             {
                 client = new LoginServiceClient();
-                action(client.Query_Button_Right(prms),null);
-                return;
+                right = client.Query_Button_Right(prms);
             }
             catch (Exception e)
             {
@@ -29,7 +29,7 @@ namespace UploadIV.Classes
             finally
             {
                 // A faulted WCF channel throws on Close, so it is aborted instead; otherwise Close
-                // lets the session end normally.
+                // lets the session end normally, and a Close that fails aborts the channel too.
                 if (client != null)
                 {
                     ICommunicationObject obj = (ICommunicationObject)client;
@@ -39,10 +39,12 @@ namespace UploadIV.Classes
                     }
                     else
                     {
-                        obj.Close();
+                        try { obj.Close(); } catch (Exception) { obj.Abort(); }
                     }
                 }
             }
+            // The result is handed on once the call has ended, so the action runs only once.
+            action(right, null);
         }
     }
 }

@@ -131,7 +131,12 @@ namespace UploadIV.Forms
                 }
             }
 
-
+            // Without a checked defect type nothing is written and the module is not held.
+            if (p_defect_id == "")
+            {
+                MessageBox.Show("请选择不良项！");
+                return;
+            }
 
             string p_sql1 = @"
 SELECT serial_status

@@ -32,12 +32,10 @@ namespace Brirerel {
                 // Clears read-only and similar attributes so the rename and delete can succeed; a
                 // failure here is ignored and the delete is still tried.
                 Try(() => new FileInfo(path).Attributes = FileAttributes.Normal);
-                var temp = Environment.GetEnvironmentVariable("TEMP");
                 var name = Path.GetFileName(path);
                 // The loop draws new random eight-hex-digit prefixes until the name is free. The
-                // name is put in the file's own folder, so the rename never crosses volumes; temp
-                // is read but not used.
-                var move = (string)null;
+                // name is put in the file's own folder, so the rename never crosses volumes.
+                string move = null;
                 var folder = Path.GetDirectoryName(path);
                 while(move == null || File.Exists(move)) move = Path.Combine(folder, "trash_" + Guid.NewGuid().ToString("n").Substring(0, 8) + "_" + name);
                 File.Move(path, move);
@@ -58,9 +56,8 @@ namespace Brirerel {
                 if(string.IsNullOrEmpty(path)) return new ArgumentException();
                 if(!Directory.Exists(path)) return new DirectoryNotFoundException();
 
-                var temp = Environment.GetEnvironmentVariable("TEMP");
                 var name = Path.GetFileName(path);
-                var move = (string)null;
+                string move = null;
                 // As in DeleteFile, the new name stays in the parent folder: a directory cannot be
                 // moved to another volume.
                 var folder = Path.GetDirectoryName(path.TrimEnd('\\', '/'));
@@ -471,7 +468,7 @@ namespace Brirerel {
                         // the array and hit the catch.
                         byte[] buffer = new byte[1024 * 1024];
                         while(true) {
-                            var count = fs.Read(buffer, 0, 1024 * 1024);
+                            var count = fs.Read(buffer, 0, buffer.Length);
                             if(count < 1) break;
                             Array.Copy(buffer, 0, bytes, move, count);
                             move += count;
@@ -605,7 +602,7 @@ namespace Brirerel {
 
             // Each file entry first clears any file or directory already at the target path. A
             // duplicate path gets no second stream, so the first entry with that name wins.
-            var exception = BytesUtility.FromZip(zipFile, (name, size, modifield) => {
+            var exception = BytesUtility.FromZip(zipFile, (name, size, modified) => {
                  var filePath = CombineEntryPath(outputDir, name);
                 // A path already in dirtimes was written by an earlier entry, which is kept.
                 if(dirtimes.ContainsKey(filePath)) return null;
@@ -618,7 +615,7 @@ namespace Brirerel {
                 // dirtimes records the entry's time for each written file, and those times are
                 // applied only after the archive is closed, because writing would update them
                 // again.
-                dirtimes.Add(filePath, modifield);
+                dirtimes.Add(filePath, modified);
                 return output;
             }, (name, modified) => {
                 if(!AssureDirectory(CombineEntryPath(outputDir, name))) throw new IOException("无法创建 ZIP 中对应的目录。");

@@ -35,9 +35,9 @@ namespace Brirerel.Web
             }
             set
             {
-                var x = _model;
+                var previous = _model;
                 _model = value;
-                RuntimeUtility.Dispose(x);
+                RuntimeUtility.Dispose(previous);
             }
         }
 

@@ -648,7 +648,7 @@ namespace Brirerel.Web
                 response.Error(message);
                 return message;
             }
-            Json json = Json.From((object)record, lower, -1, false);
+            Json json = Json.From(record, lower, -1, false);
             if (json == null || !json.Available)
             {
                 string message = "记录无法序列化。";
@@ -710,17 +710,16 @@ namespace Brirerel.Web
             Json json = Json.NewObject();
             try
             {
-                Exception ex = exception;
                 json.SetProperty("type", exception.GetType().FullName);
                 try
                 {
-                    json.SetProperty("message", ex.Message + "（" + ex.GetType().FullName + "）");
-                    json.SetProperty("helplink", ex.HelpLink);
-                    json.SetProperty("source", ex.Source);
-                    json.SetProperty("stack", Json.From((ex.StackTrace ?? "").Replace("\r", "").Split(new char[] { '\n' }), false, -1, false));
+                    json.SetProperty("message", exception.Message + "（" + exception.GetType().FullName + "）");
+                    json.SetProperty("helplink", exception.HelpLink);
+                    json.SetProperty("source", exception.Source);
+                    json.SetProperty("stack", Json.From((exception.StackTrace ?? "").Replace("\r", "").Split(new char[] { '\n' }), false, -1, false));
                 }
                 catch { }
-                WebException webEx = ex as WebException;
+                WebException webEx = exception as WebException;
                 if (webEx != null)
                 {
                     json.SetProperty("data", Json.From(webEx.Data, false, -1, false));

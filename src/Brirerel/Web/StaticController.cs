@@ -277,7 +277,7 @@ namespace Brirerel.Web
                 info.SetProperty("name", name);
                 // When FileInfo fails, "size" and "modified" are left out, but the name is still
                 // listed.
-                try { var dt = new FileInfo(file); info.SetProperty("size", dt.Length); info.SetProperty("modified", dt.LastWriteTimeUtc.Stamp()); } catch { }
+                try { var fi = new FileInfo(file); info.SetProperty("size", fi.Length); info.SetProperty("modified", fi.LastWriteTimeUtc.Stamp()); } catch { }
                 arr.AddItem(info);
             }
             return arr;

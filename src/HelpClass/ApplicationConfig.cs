@@ -74,7 +74,7 @@ namespace HelpClass
         /// MDBPATH is a placeholder token inside the string, to be replaced with the actual file
         /// path before opening.
         /// </summary>
-        public static string _mdb_conn = $"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=MDBPATH;Persist Security Info=False;";
+        public static string _mdb_conn = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=MDBPATH;Persist Security Info=False;";
         public static string ServerAddress = "";
         public static string _sMesAuth = "server=MSSQLADDRESS;User id=mes;Password=DB_PASSWORD_PLACEHOLDER;database=mes_auth;";   //connect from auth
         public static string _sMesLevel2Iface = "server=MSSQLADDRESS;User id=mes;Password=DB_PASSWORD_PLACEHOLDER;database=mes_level2_iface;";   //connect from level2_iface

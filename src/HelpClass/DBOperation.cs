@@ -52,7 +52,7 @@ namespace HelpClass
             cmd.CommandTimeout = 30;//命令执行时间设为30秒
             cmd.CommandType = CommandType.Text;//设定命令执行方式为SQL
             cmd.CommandText = sql;
-            System.Data.Common.DbDataAdapter adapter = Adapter(conn.GetType().Name.ToString().Substring(0, 3));
+            System.Data.Common.DbDataAdapter adapter = Adapter(conn.GetType().Name.Substring(0, 3));
             try
             {
                 adapter.SelectCommand = cmd;//设定DataAdapter命令名称
@@ -134,7 +134,7 @@ namespace HelpClass
                                 sqlConn.Open();
                                 sqlCmd.ExecuteNonQuery();
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
                                 throw;
                             }
@@ -173,7 +173,7 @@ namespace HelpClass
                         {
                             sqlCmd.ExecuteNonQuery();
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             throw;
                         }
@@ -212,7 +212,7 @@ namespace HelpClass
                                 transaction.Commit();
                                 return;
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
                                 if (transaction != null)
                                     transaction.Rollback();
@@ -252,8 +252,7 @@ namespace HelpClass
                             {
                                 // copyRow must copy values out of the record; the reader advances
                                 // past it on the next iteration.
-                                T t = copyRow(dr);
-                                yield return t;
+                                yield return copyRow(dr);
                             }
                             dr.Close();
                         }
@@ -278,8 +277,7 @@ namespace HelpClass
                         {
                             while (dr.Read())
                             {
-                                T t = copyRow(dr);
-                                yield return t;
+                                yield return copyRow(dr);
                             }
                             dr.Close();
                         }

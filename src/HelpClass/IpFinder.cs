@@ -11,13 +11,13 @@ namespace HelpClass
             try
             {
                 // An empty host name resolves the addresses of the local machine.
-                IPAddress[] Addr = Dns.GetHostAddresses("");
-                foreach (IPAddress _Addr in Addr)
+                IPAddress[] addresses = Dns.GetHostAddresses("");
+                foreach (IPAddress address in addresses)
                 {
-                    if (_Addr.AddressFamily == AddressFamily.InterNetwork
-                        && !IPAddress.IsLoopback(_Addr) //不是环回地址,即它不是像127.0.0.1这样的地址.
-                        && !_Addr.ToString().StartsWith("169.254.")) //不是内部地址
-                        return _Addr;
+                    if (address.AddressFamily == AddressFamily.InterNetwork
+                        && !IPAddress.IsLoopback(address) //不是环回地址,即它不是像127.0.0.1这样的地址.
+                        && !address.ToString().StartsWith("169.254.")) //不是内部地址
+                        return address;
                 }
                 return null;
             }

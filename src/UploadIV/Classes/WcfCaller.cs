@@ -32,14 +32,13 @@ namespace UploadIV.Classes
                 // lets the session end normally, and a Close that fails aborts the channel too.
                 if (client != null)
                 {
-                    ICommunicationObject obj = (ICommunicationObject)client;
-                    if (obj.State == CommunicationState.Faulted)
+                    if (client.State == CommunicationState.Faulted)
                     {
-                        obj.Abort();
+                        client.Abort();
                     }
                     else
                     {
-                        try { obj.Close(); } catch (Exception) { obj.Abort(); }
+                        try { client.Close(); } catch (Exception) { client.Abort(); }
                     }
                 }
             }

@@ -83,10 +83,9 @@ namespace UploadIV.Forms
 
         private void button1_Click(object sender, EventArgs e)
         {
-            string p_sql = "";
             // Same query as on load, so the checked button's text can be matched back to a defect
             // id.
-            p_sql = @"SELECT a.defect_type_id,a.defect_type_name,isnull(a.need_ChangeCell_flag,'1') need_ChangeCell_flag,*
+            string p_sql = @"SELECT a.defect_type_id,a.defect_type_name,isnull(a.need_ChangeCell_flag,'1') need_ChangeCell_flag,*
   FROM [mes_main].[dbo].[config_defect_type] a
   left join mes_main.dbo.config_defect_group b
   on a.defect_group_id =b.defect_group_id 
@@ -125,7 +124,7 @@ namespace UploadIV.Forms
                         if (cc.defect_type_name == item.Text)
                         {
                             p_defect_id = cc.defect_type_id.ToString();
-                            p_defect_name = cc.defect_type_name.ToString();
+                            p_defect_name = cc.defect_type_name;
                         }
                     }
                 }
